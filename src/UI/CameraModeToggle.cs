@@ -54,7 +54,7 @@ namespace GraviJump.UI
         private void UpdateLabel()
         {
             if (_label != null && _cam != null)
-                _label.text = _cam.CurrentMode == FollowCamera.Mode.MapView ? "Cam: Map" : "Cam: Follow";
+                _label.text = _cam.CurrentMode == FollowCamera.Mode.Static ? "Cam: Map" : "Cam: Follow";
         }
     }
 }
