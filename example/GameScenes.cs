@@ -50,11 +50,11 @@ namespace GraviJump.Example
             }
         }
 
-        /// <summary>The map in the level analysis' terms; grid y grows upwards like the world's.</summary>
-        public static LevelGrid AnalysisGrid()
+        /// <summary>A map in the level analysis' terms; grid y grows upwards like the world's.</summary>
+        public static LevelGrid AnalysisGrid(string[] map)
         {
-            var grid = new LevelGrid(Map[0].Length, Map.Length);
-            foreach (var (x, y, c) in Cells())
+            var grid = new LevelGrid(map[0].Length, map.Length);
+            foreach (var (x, y, c) in Cells(map))
             {
                 if (c == '#') grid.SetSolid(x, y);
                 else if (c == 'E') grid.SetExit(x, y);
@@ -69,11 +69,11 @@ namespace GraviJump.Example
             return grid;
         }
 
-        private static IEnumerable<(int x, int y, char c)> Cells()
+        private static IEnumerable<(int x, int y, char c)> Cells(string[] map)
         {
-            for (int row = 0; row < Map.Length; row++)
-                for (int x = 0; x < Map[row].Length; x++)
-                    yield return (x, Map.Length - 1 - row, Map[row][x]);
+            for (int row = 0; row < map.Length; row++)
+                for (int x = 0; x < map[row].Length; x++)
+                    yield return (x, map.Length - 1 - row, map[row][x]);
         }
 
         private static void BuildMainMenu()
@@ -107,7 +107,7 @@ namespace GraviJump.Example
         {
             var wall = new Sprite("wall");
             Vector2 spawn = Vector2.zero;
-            foreach (var (x, y, c) in Cells())
+            foreach (var (x, y, c) in Cells(Map))
             {
                 var at = new Vector3(x, y, 0f);
                 if (c == '#')
@@ -185,7 +185,7 @@ namespace GraviJump.Example
 
         private static void PrintAnalysis(string scene)
         {
-            var result = new NavigabilitySolver().SolveWithPath(AnalysisGrid(), out var path);
+            var result = new NavigabilitySolver().SolveWithPath(AnalysisGrid(Map), out var path);
             Console.WriteLine($"Analysis of {scene}: exit {(result.ExitReachable ? "reachable" : "unreachable")}, "
                 + $"{result.ReachableStates} reachable states");
             foreach (var pad in result.Pads)
