@@ -9,15 +9,17 @@ namespace UnityEngine.InputSystem
     public sealed class KeyControl
     {
         internal bool Held;
+        internal bool Pressed;
 
         public bool isPressed { get; private set; }
 
-        /// <summary>True for exactly the frame whose input update first sees the key down.</summary>
+        /// <summary>True for exactly the frame whose input update first sees a new press, however short.</summary>
         public bool wasPressedThisFrame { get; private set; }
 
         internal void Update()
         {
-            wasPressedThisFrame = Held && !isPressed;
+            wasPressedThisFrame = Pressed;
+            Pressed = false;
             isPressed = Held;
         }
     }
@@ -46,6 +48,7 @@ namespace UnityEngine.InputSystem
         {
             if (!_keys.TryGetValue(key, out var control))
                 return false;
+            control.Pressed |= pressed && !control.Held;
             control.Held = pressed;
             return true;
         }

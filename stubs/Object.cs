@@ -53,7 +53,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             var source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            var copy = GameObject.Clone(source, parent);
+            var copy = GameObject.Clone(source, parent, "(Clone)");
             if (original is GameObject)
                 return (T)(Object)copy;
             return (T)(Object)copy.Components[source.Components.IndexOf((Component)(Object)original)];
@@ -141,15 +141,16 @@ namespace UnityEngine
                     yield return go;
         }
 
-        internal static GameObject Clone(GameObject source, Transform parent)
+        /// <summary>Copies the object and its children; the suffix goes on the top object's name only.</summary>
+        internal static GameObject Clone(GameObject source, Transform parent, string suffix)
         {
-            var copy = new GameObject(source.name + "(Clone)") { activeSelf = source.activeSelf };
+            var copy = new GameObject(source.name + suffix) { activeSelf = source.activeSelf };
             copy.Components.Clear();
             foreach (var component in source.Components)
                 copy.Attach(component.Copy());
             copy.transform.SetParent(parent, false);
             foreach (var child in source.transform.Children)
-                Clone(child.gameObject, copy.transform);
+                Clone(child.gameObject, copy.transform, "");
             foreach (var component in copy.Components)
                 component.Refresh();
             return copy;
