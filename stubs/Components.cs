@@ -108,7 +108,6 @@ namespace TMPro
 {
     public enum TextAlignmentOptions
     {
-        Left,
         Center,
     }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
     public enum FindObjectsSortMode
     {
         None,
-        InstanceID,
     }
 
     public class Object
