@@ -38,8 +38,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => base.GetHashCode();
 
-        public override string ToString() => name;
-
         /// <summary>Destroys a GameObject (or a component's GameObject) at the end of the frame.</summary>
         public static void Destroy(Object obj)
         {
