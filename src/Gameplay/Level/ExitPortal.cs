@@ -7,13 +7,13 @@ namespace GraviJump.Gameplay.Level
     /// <summary>
     /// Exit zone. In the original game reaching this ended the game immediately and there were no
     /// follow-up levels; for the modern experience reaching it completes the level and advances to
-    /// the next one. See prep-plan.md (ExitPortal, decision `exit_behavior`).
+    /// the next one.
     /// </summary>
     [DisallowMultipleComponent]
     [RequireComponent(typeof(Collider2D))]
     public sealed class ExitPortal : MonoBehaviour
     {
-        // Orbs are non-colliding sprites (see PlaceholderSetup.AddOrb), so the player reaches the
+        // Orbs are non-colliding sprites, so the player reaches the
         // portal purely by overlap -> trigger. Collision handling is kept as a robustness fallback.
         private void OnTriggerEnter2D(Collider2D other)
         {

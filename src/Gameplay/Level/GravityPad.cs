@@ -4,7 +4,7 @@ using UnityEngine;
 namespace GraviJump.Gameplay.Level
 {
     /// <summary>
-    /// Collision trigger that sets the player's gravity direction (api-wireframe.md).
+    /// Collision trigger that sets the player's gravity direction.
     /// </summary>
     [DisallowMultipleComponent]
     [RequireComponent(typeof(Collider2D))]

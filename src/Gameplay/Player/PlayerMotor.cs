@@ -5,7 +5,7 @@ namespace GraviJump.Gameplay.Player
 {
     /// <summary>
     /// Core movement: constant acceleration along the current ground plane and instant jumps
-    /// along the inverse gravity direction (api-wireframe.md §1.3). Gravity is applied manually so
+    /// along the inverse gravity direction. Gravity is applied manually so
     /// direction changes are immediate.
     /// </summary>
     [DisallowMultipleComponent]
@@ -56,7 +56,7 @@ namespace GraviJump.Gameplay.Player
             AudioManager.Flip();
         }
 
-        /// <summary>Reposition and clear residual velocity on death/respawn (api-wireframe.md §1.8).</summary>
+        /// <summary>Reposition and clear residual velocity on death/respawn.</summary>
         public void Respawn(Vector2 position)
         {
             transform.position = position;

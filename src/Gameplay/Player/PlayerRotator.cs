@@ -3,7 +3,7 @@ using UnityEngine;
 namespace GraviJump.Gameplay.Player
 {
     /// <summary>
-    /// Smoothly aligns the actor's local-up with the current gravity vector (api-wireframe.md §1.3).
+    /// Smoothly aligns the actor's local-up with the current gravity vector.
     /// Rotates only the physics body; visuals belong to a child node.
     /// </summary>
     [DisallowMultipleComponent]
