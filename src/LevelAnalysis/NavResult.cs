@@ -8,14 +8,14 @@ namespace GraviJump.LevelAnalysis
     {
         public readonly int X;
         public readonly int Y;
-        public readonly GravityDirection G;
+        public readonly GravityDirection Gravity;
         public PathStep(int x, int y, GravityDirection g)
         {
             X = x;
             Y = y;
-            G = g;
+            Gravity = g;
         }
-        public override string ToString() => $"({X},{Y}){GravityLetter(G)}";
+        public override string ToString() => $"({X},{Y}){GravityLetter(Gravity)}";
 
         private static string GravityLetter(GravityDirection g) => g switch
         {
