@@ -70,8 +70,8 @@ namespace GraviJump.LevelAnalysis
 
         // --- core ----------------------------------------------------------
 
-        static int Encode(LevelGrid g, int x, int y, GravityDirection dir)
-            => (((y * g.Width) + x) << 2) | (int)dir;
+        static int Encode(LevelGrid grid, int x, int y, GravityDirection dir)
+            => (((y * grid.Width) + x) << 2) | (int)dir;
 
         // Expansion of supported, falling, and jump states. skipPad: assume
         // that pad absent, used by the "what if it weren't there" re-search.
@@ -132,8 +132,6 @@ namespace GraviJump.LevelAnalysis
             // (ux,uy) = against gravity = -(gx,gy) (exact inverse).
             int ux = -gx, uy = -gy;
             var (sx, sy) = (-gy, gx); // one sideways step (90 deg CCW) + its mirror.
-            int lxRev = -sx;
-            int lyRev = -sy;
             var jumpVisited = new HashSet<int>();
             var stack = new Stack<(int x, int y, int up)>();
             stack.Push((x, y, 0));
@@ -151,9 +149,9 @@ namespace GraviJump.LevelAnalysis
                 if (clear && grid.IsFree(cx + sx, cy + sy))
                     PushJumpStep(grid, visited, queue, jumpVisited, stack,
                         cx + ux + sx, cy + uy + sy, up + 1, g, skipPad);
-                if (clear && grid.IsFree(cx + lxRev, cy + lyRev))
+                if (clear && grid.IsFree(cx - sx, cy - sy))
                     PushJumpStep(grid, visited, queue, jumpVisited, stack,
-                        cx + ux + lxRev, cy + uy + lyRev, up + 1, g, skipPad);
+                        cx + ux - sx, cy + uy - sy, up + 1, g, skipPad);
             }
         }
 
