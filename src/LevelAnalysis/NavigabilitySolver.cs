@@ -162,8 +162,7 @@ namespace GraviJump.LevelAnalysis
             if (!Fits(grid, nx, ny, g))
                 return;
             TryEnqueue(grid, visited, queue, nx, ny, g, skipPad);
-            int idx = ny * grid.Width + nx;
-            if (jumpVisited.Add(idx))
+            if (jumpVisited.Add(ny * grid.Width + nx))
                 stack.Push((nx, ny, up));
         }
 
