@@ -14,15 +14,9 @@ namespace UnityEngine
 
     public class Object
     {
-        private string _name;
-
         internal bool Destroyed;
 
-        public virtual string name
-        {
-            get => _name;
-            set => _name = value;
-        }
+        public virtual string name { get; set; }
 
         /// <summary>A destroyed object compares equal to null, as in the engine.</summary>
         public static bool operator ==(Object a, Object b)
