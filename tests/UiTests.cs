@@ -95,7 +95,7 @@ namespace GraviJump.Tests
         {
             Load("Level1", 1);
             Assert.Contains("PauseButton", Buttons());
-            var stick = GameObject.FindFirstObjectByType<Canvas>().transform.Find("TouchControls").Find("StickBase");
+            var stick = Find<Canvas>().transform.Find("TouchControls").Find("StickBase");
             Assert.False(stick.gameObject.activeSelf);
             Assert.Equal(0.8f, stick.localScale.x, 3);
             Assert.Equal(0.9f, stick.GetComponent<CanvasGroup>().alpha, 3);
